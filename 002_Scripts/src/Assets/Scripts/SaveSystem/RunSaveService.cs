@@ -36,7 +36,7 @@ namespace CosmoLift.SaveSystem
         /// <param name="waitingForPayment">
         /// Indicates whether the player waits at the desk.
         /// </param>
-        public static void Save(RunState runState, DailyPaymentPlan paymentPlan, bool waitingForPayment)
+        public static void Save(RunState runState, DailyPaymentPlan paymentPlan, bool waitingForPayment = false)
         {
             if (runState == null)
             {
