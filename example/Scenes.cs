@@ -91,9 +91,10 @@ namespace CosmoLift.Player
                 .ToArray();
             TMP_Text resultText = Text("ResultText", shift);
 
-            GameObject itemPanel = Node("ItemPanel", Node("VisitorItem", shift));
+            GameObject item = Node("VisitorItem", shift);
+            GameObject itemPanel = Node("ItemPanel", item);
             VisitorItemPresenter itemPresenter = Set(
-                itemPanel.transform.parent.gameObject.AddComponent<VisitorItemPresenter>(),
+                item.AddComponent<VisitorItemPresenter>(),
                 ("itemPanel", itemPanel),
                 ("itemNameText", Text("ItemNameText", itemPanel)),
                 ("itemDescriptionText", Text("ItemDescriptionText", itemPanel)),
@@ -250,7 +251,7 @@ namespace CosmoLift.Player
         }
 
         /// <summary>Sets serialized fields, as a scene file does.</summary>
-        private static T Set<T>(T component, params (string Field, object Value)[] fields)
+        public static T Set<T>(T component, params (string Field, object Value)[] fields)
         {
             foreach ((string field, object value) in fields)
             {

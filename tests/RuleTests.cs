@@ -2,6 +2,7 @@ using System.IO;
 using CosmoLift.Economy;
 using CosmoLift.Handbook;
 using CosmoLift.Needs;
+using CosmoLift.Player;
 using CosmoLift.SaveSystem;
 using CosmoLift.UI;
 using TMPro;
@@ -142,14 +143,16 @@ namespace CosmoLift.Tests
         private static HandbookController Handbook(HandbookPageDefinition[] pages)
         {
             HandbookController handbook = new GameObject("Handbook").AddComponent<HandbookController>();
-            TestGame.Set(handbook, "pages", pages);
+            Scenes.Set(handbook, ("pages", pages));
             foreach (string field in new[] { "titleText", "bodyText", "pageNumberText" })
             {
-                TestGame.Set(handbook, field, new GameObject(field).AddComponent<TMP_Text>());
+                Scenes.Set(handbook, (field, new GameObject(field).AddComponent<TMP_Text>()));
             }
 
-            TestGame.Set(handbook, "previousButton", new GameObject("Previous").AddComponent<Button>());
-            TestGame.Set(handbook, "nextButton", new GameObject("Next").AddComponent<Button>());
+            Scenes.Set(
+                handbook,
+                ("previousButton", new GameObject("Previous").AddComponent<Button>()),
+                ("nextButton", new GameObject("Next").AddComponent<Button>()));
             return handbook;
         }
 

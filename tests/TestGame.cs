@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using CosmoLift.Player;
 using UnityEngine;
 using Xunit;
@@ -61,10 +60,6 @@ namespace CosmoLift.Tests
                 $"{{\"version\":{version},\"currentDay\":{day},\"balance\":{balance},\"waitingForPayment\":{waitingForPayment.ToString().ToLowerInvariant()}," +
                 $"\"needs\":[{{\"id\":\"food\",\"currentCells\":{food}}},{{\"id\":\"heat\",\"currentCells\":{heat}}}]}}");
         }
-
-        /// <summary>Sets a serialized field, as the inspector would.</summary>
-        public static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 
         public void Dispose()
         {
