@@ -199,7 +199,8 @@ namespace CosmoLift.Tests
             game.Start();
             AudioManager manager = AudioManager.Instance;
             Assert.NotNull(manager);
-            game.Do("click PlayButton", "wait 2");
+            Assert.Contains("SfxSource: UIButtonClick", game.Do("click PlayButton"));
+            game.Do("wait 2");
             Assert.Same(manager, AudioManager.Instance);
 
             string shift = game.Do("click StartShiftButton");

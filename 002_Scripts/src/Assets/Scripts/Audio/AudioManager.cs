@@ -65,6 +65,7 @@ namespace CosmoLift.Audio
 
             ApplyVolumes();
             SceneManager.sceneLoaded += OnSceneLoaded;
+            StartCoroutine(InstallButtonSoundsAfterFrame());
         }
 
         private void OnDestroy()
