@@ -1,20 +1,28 @@
 namespace UnityEngine.Purchasing
 {
     /// <summary>
-    /// Serialized values of the purchase validation settings, filled from the settings asset.
+    /// Settings that can be configured for purchase validation.
     /// </summary>
-    public partial class XboxCloudSettings
+    public partial class XboxCloudSettings : ScriptableObject
     {
-        [SerializeField]
-        private bool m_EnablePurchaseValidation;
+        /// <summary>
+        /// Returns whether or not Xbox Cloud for Receipt Validation is enabled.
+        /// </summary>
+        public bool EnablePurchaseValidation => m_EnablePurchaseValidation;
 
-        [SerializeField]
-        private string m_CloudCodeModuleName;
+        /// <summary>
+        /// Returns CloudCode module name.
+        /// </summary>
+        public string CloudCodeModuleName => m_CloudCodeModuleName;
 
-        [SerializeField]
-        private string m_ServiceTicketFunctionName;
+        /// <summary>
+        /// Returns name of function to invoke to retrieve an XBL Service Ticket.
+        /// </summary>
+        public string ServiceTicketFunctionName => m_ServiceTicketFunctionName;
 
-        [SerializeField]
-        private string m_ValidatePurchaseFunctionName;
+        /// <summary>
+        /// Returns name of function to invoke for validating that a purchase was made with the currently signed-in Microsoft account.
+        /// </summary>
+        public string ValidatePurchaseFunctionName => m_ValidatePurchaseFunctionName;
     }
 }
