@@ -40,11 +40,11 @@ namespace CosmoLift.SaveSystem
         {
             if (runState == null)
             {
-                throw new ArgumentNullException("runState");
+                throw new ArgumentNullException(nameof(runState));
             }
             if (paymentPlan == null)
             {
-                throw new ArgumentNullException("paymentPlan");
+                throw new ArgumentNullException(nameof(paymentPlan));
             }
 
             NeedSaveData[] needs =
