@@ -1,3 +1,4 @@
+using CosmoLift.Audio;
 using CosmoLift.Handbook;
 using TMPro;
 using UnityEngine;
@@ -51,8 +52,8 @@ namespace CosmoLift.UI
                 return;
             }
 
-            CosmoLift.Audio.AudioManager.Instance?.PlaySfx(
-                CosmoLift.Audio.AudioCue.HandbookChapterTurn);
+            AudioManager.Instance?.PlaySfx(
+                AudioCue.HandbookChapterTurn);
         }
 
         /// <summary>
@@ -88,8 +89,8 @@ namespace CosmoLift.UI
                 return;
             }
 
-            CosmoLift.Audio.AudioManager.Instance?.PlaySfx(
-                CosmoLift.Audio.AudioCue.HandbookPageTurn);
+            AudioManager.Instance?.PlaySfx(
+                AudioCue.HandbookPageTurn);
 
             ShowPage(newPageIndex);
         }
